@@ -208,7 +208,7 @@ public class FirstScript : MonoBehaviour
     /// </summary>
     void ResetColor()
     {
-        t2d = FileLoad.LoadTexture2D("system", "basecolor");
+        t2d = ClickableMapScript.LoadTexture2D("system", "basecolor");
         int marker = 0;
         int colorcnt = 1;
         Color c2d;
@@ -464,7 +464,7 @@ public class FirstScript : MonoBehaviour
 
     void ChackProjectSize()
     {
-        System.IO.FileInfo fi = FileLoad.Filepathinfo("system", "system");
+        System.IO.FileInfo fi = ClickableMapScript.Filepathinfo("system", "system");
         try
         {
             using (System.IO.StreamReader sr = new System.IO.StreamReader(fi.OpenRead(), Encoding.UTF8))

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.IO;
-using UnityEngine.UI;
 using System.Security;      //暗号化に必要
 using System.Security.Cryptography; //暗号化に必要
 using System.Text;          //暗号化に必要

@@ -60,7 +60,7 @@ public class TitleMovie : MonoBehaviour
 		OnShotMoviesw = false;
 		endsw = false;
 		bgblack = new Texture2D(0, 0);
-		bgblack = FileLoad.LoadTexture2D("bgimage", "black");
+		bgblack = ClickableMapScript.LoadTexture2D("bgimage", "black");
 	}
 
 	void Update()

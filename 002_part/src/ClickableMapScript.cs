@@ -794,7 +794,7 @@ public class ClickableMapScript : MonoBehaviour {
 	}
 	
 	private void Screenshotcap(){
-		Application.CaptureScreenshot(Application.dataPath + "/../GameMaterial/SaveData/thumbnail99.png");
+		Application.CaptureScreenshot(Application.dataPath + "/../../GameMaterial/SaveData/thumbnail99.png");
 	}
 	
 	
@@ -903,7 +903,7 @@ public class ClickableMapScript : MonoBehaviour {
 		int i;
 		getjump();
 		StreamWriter outStream;
-		outStream = new StreamWriter(Application.dataPath + "/../GameMaterial/SaveData/savedata99d",false,System.Text.Encoding.UTF8);
+		outStream = new StreamWriter(Application.dataPath + "/../../GameMaterial/SaveData/savedata99d",false,System.Text.Encoding.UTF8);
 		for(i = 0; i < text.Length; i++){
 			// Copies the loaded save lines, replacing line 1 with the found text index and lines
 			// 11 and 12 with fixed values, and dropping line 33.
@@ -927,7 +927,7 @@ public class ClickableMapScript : MonoBehaviour {
 		// Line i of the _m file gives the rectangle of region i as "x y w h", split on spaces or
 		// '='. Blank lines are removed before numbering. A line with fewer than four fields leaves
 		// that region's rectangle unchanged.
-		string posfile = Application.dataPath+"/../GameMaterial/SaveData/map/" + NowPictName + "_m";
+		string posfile = Application.dataPath+"/../../GameMaterial/SaveData/map/" + NowPictName + "_m";
 		if(File.Exists( posfile )){
 			System.IO.FileInfo posfInfo = new System.IO.FileInfo( posfile );
 
@@ -950,7 +950,7 @@ public class ClickableMapScript : MonoBehaviour {
 	
 	void testouttext(){
 		StreamWriter outStream;
-		outStream = new StreamWriter(Application.dataPath + "/../GameMaterial/testout.txt",false,System.Text.Encoding.UTF8);
+		outStream = new StreamWriter(Application.dataPath + "/../../GameMaterial/testout.txt",false,System.Text.Encoding.UTF8);
 		for(int i = 0;i<colpos.Length ; i++){
 			outStream.WriteLine(colpos[i].x + " " + colpos[i].y + " " + colpos[i].width + " " + colpos[i].height);
 		}
@@ -959,7 +959,7 @@ public class ClickableMapScript : MonoBehaviour {
 	}
 	
 	void LoadScenario(){
-		string path = Application.dataPath+"/../GameMaterial/data.txt";
+		string path = Application.dataPath+"/../../GameMaterial/data.txt";
 		if(File.Exists( path )){
 			System.IO.FileInfo fInfo = new System.IO.FileInfo( path );
 
@@ -974,7 +974,7 @@ public class ClickableMapScript : MonoBehaviour {
 		}else{
 			// Without the plain data.txt, the encrypted data.dsm is read instead. Its contents are
 			// Base64 text.
-			path = Application.dataPath+"/../GameMaterial/data.dsm";
+			path = Application.dataPath+"/../../GameMaterial/data.dsm";
 			StreamReader sr = new StreamReader(path );
 			string Key = sr.ReadToEnd();
 			sr.Close();
@@ -1033,7 +1033,7 @@ public class ClickableMapScript : MonoBehaviour {
 	
  	
 	void LoadText (){
-		System.IO.FileInfo fInfo = new System.IO.FileInfo( Application.dataPath + "/../GameMaterial/SaveData/savedata99d" );
+		System.IO.FileInfo fInfo = new System.IO.FileInfo( Application.dataPath + "/../../GameMaterial/SaveData/savedata99d" );
 		try{
 			using(System.IO.StreamReader sr = new System.IO.StreamReader( fInfo.OpenRead(), System.Text.Encoding.UTF8)){		
 				text = sr.ReadToEnd().Split(new char[]{'\r', '\n'}, System.StringSplitOptions.RemoveEmptyEntries);
@@ -1083,13 +1083,13 @@ public class ClickableMapScript : MonoBehaviour {
 				numstring = "p"+i;
 			}
 			
-			fpath = Application.dataPath+"/../"+numstring+"/"+folderName+"/"+fileName+fileNameEX;
+			fpath = Application.dataPath+"/../../"+numstring+"/"+folderName+"/"+fileName+fileNameEX;
 			
 			if(File.Exists(fpath)){
 				hit = true;
 				i = 0;
 			}else if(fileNameEX == ".png"){
-				fpath = Application.dataPath+"/../"+numstring+"/"+folderName+"/"+fileName+".psm";
+				fpath = Application.dataPath+"/../../"+numstring+"/"+folderName+"/"+fileName+".psm";
 				if(File.Exists(fpath)){
 					hit = true;
 					decrypt = true;
@@ -1099,11 +1099,11 @@ public class ClickableMapScript : MonoBehaviour {
 		}
 		
 		if(!hit){
-			fpath = Application.dataPath+"/../GameMaterial/"+folderName+"/"+fileName+fileNameEX;
+			fpath = Application.dataPath+"/../../GameMaterial/"+folderName+"/"+fileName+fileNameEX;
 			if(File.Exists(fpath)){
 					hit = true;
 			}else if(fileNameEX == ".png"){
-				fpath = Application.dataPath+"/../GameMaterial/"+folderName+"/"+fileName+".psm";
+				fpath = Application.dataPath+"/../../GameMaterial/"+folderName+"/"+fileName+".psm";
 				if(File.Exists(fpath)){
 					hit = true;
 					decrypt = true;
@@ -1124,7 +1124,7 @@ public class ClickableMapScript : MonoBehaviour {
 		}
 	}
 	
-	public Texture2D LoadTexture2D(string folderName,string fileName){
+	public static Texture2D LoadTexture2D(string folderName,string fileName){
 		Texture2D retTex = new Texture2D(0,0);
 		byte[] picbytes = FileByteLoad(folderName,fileName,".png");
 		if(picbytes != null){
@@ -1157,7 +1157,7 @@ public class ClickableMapScript : MonoBehaviour {
 				numstring = "p"+i;
 			}
 			
-			fpath = Application.dataPath+"/../"+numstring;
+			fpath = Application.dataPath+"/../../"+numstring;
 			if(Directory.Exists(fpath)){
 				LastNum  = i;
 				i = -1;
@@ -1182,7 +1182,7 @@ public class ClickableMapScript : MonoBehaviour {
 				numstring = "p"+i;
 			}
 			
-			fpath = Application.dataPath+"/../"+numstring+"/"+folderName+"/"+fileName;
+			fpath = Application.dataPath+"/../../"+numstring+"/"+folderName+"/"+fileName;
 			
 			if(File.Exists(fpath)){
 				hit = true;
@@ -1193,7 +1193,7 @@ public class ClickableMapScript : MonoBehaviour {
 		// Unlike the picture search, the returned path points at GameMaterial even when the file
 		// is missing there. Callers must check Exists themselves.
 		if(!hit){
-			fpath = Application.dataPath+"/../GameMaterial/"+folderName+"/"+fileName;
+			fpath = Application.dataPath+"/../../GameMaterial/"+folderName+"/"+fileName;
 		}
 			
 		Pathinfo = new FileInfo(fpath);
@@ -1220,13 +1220,13 @@ public class ClickableMapScript : MonoBehaviour {
 				numstring = "p"+i;
 			}
 			
-			fpath = Application.dataPath+"/../"+numstring+"/"+folderName+"/"+fileName+nowext;
+			fpath = Application.dataPath+"/../../"+numstring+"/"+folderName+"/"+fileName+nowext;
 			
 			if(File.Exists(fpath)){
 				hit = true;
 				i = 0;
 			}else if(nowext == ".png"){
-				fpath = Application.dataPath+"/../"+numstring+"/"+folderName+"/"+fileName+".psm";
+				fpath = Application.dataPath+"/../../"+numstring+"/"+folderName+"/"+fileName+".psm";
 				if(File.Exists(fpath)){
 					hit = true;
 					i = 0;
@@ -1235,11 +1235,11 @@ public class ClickableMapScript : MonoBehaviour {
 		}
 		
 		if(!hit){
-			fpath = Application.dataPath+"/../GameMaterial/"+folderName+"/"+fileName+nowext;
+			fpath = Application.dataPath+"/../../GameMaterial/"+folderName+"/"+fileName+nowext;
 			if(File.Exists(fpath)){
 				hit = true;
 			}else if(nowext == ".png"){
-				fpath = Application.dataPath+"/../GameMaterial/"+folderName+"/"+fileName+".psm";
+				fpath = Application.dataPath+"/../../GameMaterial/"+folderName+"/"+fileName+".psm";
 				if(File.Exists(fpath)){
 					hit = true;
 				}
