@@ -174,6 +174,10 @@ public static class Program
         {
             string what = d.texture is Texture2D t ? "picture " + t.width + "x" + t.height + " " + t.Mean()
                 : d.texture != null ? "movie " + d.texture.name : "text \"" + d.text + "\"";
+            if (d.color != Color.white)
+            {
+                what += " tinted " + d.color;
+            }
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  depth {0} at {1},{2} size {3}x{4}: {5}", d.depth, d.rect.x, d.rect.y, d.rect.width, d.rect.height, what));
         }
     }

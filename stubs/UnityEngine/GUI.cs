@@ -29,19 +29,21 @@ namespace UnityEngine
             public Rect rect;
             public Texture texture;
             public string text;
+            public Color color;
         }
 
         public static int depth;
+        public static Color color = Color.white;
         public static readonly List<Drawn> drawn = new List<Drawn>();
 
         public static void DrawTexture(Rect position, Texture image)
         {
-            drawn.Add(new Drawn { depth = depth, rect = position, texture = image });
+            drawn.Add(new Drawn { depth = depth, rect = position, texture = image, color = color });
         }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
-            drawn.Add(new Drawn { depth = depth, rect = position, text = text });
+            drawn.Add(new Drawn { depth = depth, rect = position, text = text, color = color });
         }
     }
 
