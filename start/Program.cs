@@ -20,7 +20,13 @@ public static class Program
             ("First", new[] { typeof(FirstScript) }),
             ("Dontdestroy", new[] { typeof(Dontdestroy) }),
         },
-        ["GameTitle"] = new (string, Type[])[0],
+        ["GameTitle"] = new[]
+        {
+            // TitleMovie starts before TitleScript, whose Start asks it for the opening movie.
+            ("TitleMovie", new[] { typeof(TitleMovie) }),
+            ("ClickableMap", new[] { typeof(ClickableMapScript) }),
+            ("Title", new[] { typeof(TitleScript) }),
+        },
         ["GameMain"] = new (string, Type[])[0],
         ["SceneMode"] = new (string, Type[])[0],
         ["EndingScene"] = new (string, Type[])[0],

@@ -31,7 +31,7 @@ public class Game
         return File.ReadAllLines(Material(relative));
     }
 
-    /// <summary>Plays the typed lines and returns what the game printed.</summary>
+    /// <summary>Boots the game afresh, plays the typed lines and returns what it printed.</summary>
     public string Play(params string[] input)
     {
         StringWriter output = new StringWriter();
