@@ -18,7 +18,8 @@ public static class Program
         ["first"] = new[]
         {
             ("First", new[] { typeof(FirstScript) }),
-            ("Dontdestroy", new[] { typeof(Dontdestroy) }),
+            // The sound scripts sit on the kept object, so the music carries across scenes.
+            ("Dontdestroy", new[] { typeof(Dontdestroy), typeof(CreateSoundScript), typeof(CreateVoiceScript), typeof(CreateSeScript), typeof(CreateLoopSeScript) }),
         },
         ["GameTitle"] = new[]
         {
@@ -27,7 +28,19 @@ public static class Program
             ("ClickableMap", new[] { typeof(ClickableMapScript) }),
             ("Title", new[] { typeof(TitleScript) }),
         },
-        ["GameMain"] = new (string, Type[])[0],
+        ["GameMain"] = new[]
+        {
+            ("LoadScenario", new[] { typeof(LoadScenarioScript) }),
+            ("QSaveQLoad", new[] { typeof(QSaveQLoadScript) }),
+            ("MessageWindow", new[] { typeof(CreateMessageWindowGUIScript) }),
+            ("Dialog", new[] { typeof(CreateDialogScript) }),
+            ("BGImage", new[] { typeof(Sprite2DBGImageScript) }),
+            ("C", new[] { typeof(Sprite2DTestScript) }),
+            ("L", new[] { typeof(Sprite2DTestScript) }),
+            ("R", new[] { typeof(Sprite2DTestScript) }),
+            ("LL", new[] { typeof(Sprite2DTestScript) }),
+            ("RR", new[] { typeof(Sprite2DTestScript) }),
+        },
         ["SceneMode"] = new (string, Type[])[0],
         ["EndingScene"] = new (string, Type[])[0],
     };
@@ -161,6 +174,7 @@ public static class Program
             go.components.ForEach(c => c.destroyed = true);
             GameObject.alive.Remove(go);
         }
+        GUI.drawn.Clear();
         foreach ((string name, Type[] components) in objects)
         {
             GameObject go = new GameObject(name);

@@ -121,10 +121,10 @@ public class LoadScenarioScript : MonoBehaviour {
                 file = Application.dataPath + "/../../"+sc+"/Scenario/"+SecnarioTextName;
                 if (!System.IO.File.Exists(file)) {
                     file = Application.dataPath + "/../../"+sc+"/data.txt";
-                    // The name is switched to "data" even when data.txt is absent in this folder,
-                    // so a miss in every folder leaves SecnarioTextName as "data" for the fallback
-                    // lookups below.
-                    SecnarioTextName="data";
+                    // The name becomes "data" only when data.txt is what was found.
+                    if (System.IO.File.Exists(file)) {
+                        SecnarioTextName="data";
+                    }
                 }
             }
             if (System.IO.File.Exists(file)) {
@@ -193,7 +193,7 @@ public class LoadScenarioScript : MonoBehaviour {
                 file = Application.dataPath + "/../../"+sc+"/Scenario/"+SecnarioTextName;
                 if (!System.IO.File.Exists(file)) {
                     file = Application.dataPath + "/../../"+sc+"/data.dsm";
-                    datafileflg=true;
+                    datafileflg=System.IO.File.Exists(file);
                 }
             }
             if (System.IO.File.Exists(file)) {
@@ -210,7 +210,7 @@ public class LoadScenarioScript : MonoBehaviour {
                 file = Application.dataPath + "/../../GameMaterial/Scenario/"+SecnarioTextName;
                 if (!System.IO.File.Exists(file)) {
                     file = Application.dataPath + "/../../GameMaterial/data.dsm";
-                    datafileflg=true;
+                    datafileflg=System.IO.File.Exists(file);
                 }
             }
             }
@@ -297,6 +297,11 @@ public class LoadScenarioScript : MonoBehaviour {
         string temp = "0";
         while (true)
         { 
+            // A command on the script's last line, such as a closing [end], leaves no line to read.
+            if (text_num >= texts.Length)
+            {
+                return string.Empty;
+            }
             stg = texts[text_num];
             // A zero-length line would throw here, but the split above never keeps empty lines.
             string ts1 = stg.Substring(0, 1);   //1文字目取り出し
@@ -307,9 +312,8 @@ public class LoadScenarioScript : MonoBehaviour {
             didreadnum[text_num] = 1;
             int num = text_num + 1;
             num = didreadnum[text_num]; 
-            // Reads the mark of the next line for the message window; on the last script line this
-            // index is past the end of the array.
-            int r_num = didreadnum[text_num + 1];
+            // Reads the mark of the next line for the message window, where there is a next line.
+            int r_num = text_num + 1 < didreadnum.Length ? didreadnum[text_num + 1] : 0;
             CreateMessageWindowGUIScript.instanse.didc = r_num;
 
             // Lines starting with ';', '*', '@' or '/' are comments, labels or directives and are
@@ -1036,13 +1040,13 @@ public class LoadScenarioScript : MonoBehaviour {
         int comparenum = 0;
         string temp = texts[text_num];
         bool r = false;
-        // The operator is removed before splitting, e.g. [if exp="f>=3"] becomes "f", "3". The
-        // operator itself is then found by testing the original line.
+        // The operator is replaced by a space before splitting, e.g. [if exp="f>=3"] becomes "f",
+        // "3". The operator itself is then found by testing the original line.
         temp = temp.Replace("[if exp=\"", string.Empty);
         temp = temp.Replace("\"]", string.Empty);
-        temp = temp.Replace("<", string.Empty);
-        temp = temp.Replace(">", string.Empty);
-        temp = temp.Replace("==", string.Empty);
+        temp = temp.Replace("<", " ");
+        temp = temp.Replace(">", " ");
+        temp = temp.Replace("==", " ");
         temp = temp.Replace("=", string.Empty);
         str_array = temp.Split(delimiterChars,System.StringSplitOptions.RemoveEmptyEntries);
         int chakenum = VariableNamechack(str_array[0]);//0

@@ -41,6 +41,15 @@ namespace UnityEngine
             drawn.Add(new Drawn { depth = depth, rect = position, texture = image, color = color });
         }
 
+        /// <summary>True in the frame a click lands inside the button (GUI y counts from the top).</summary>
+        public static bool Button(Rect position, string text)
+        {
+            drawn.Add(new Drawn { depth = depth, rect = position, text = text, color = color });
+            float x = Input.mousePosition.x;
+            float y = Screen.height - Input.mousePosition.y;
+            return Input.mouseDown && x >= position.x && x < position.x + position.width && y >= position.y && y < position.y + position.height;
+        }
+
         public static void Label(Rect position, string text, GUIStyle style)
         {
             drawn.Add(new Drawn { depth = depth, rect = position, text = text, color = color });

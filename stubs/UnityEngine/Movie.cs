@@ -45,5 +45,11 @@ namespace UnityEngine
         }
 
         public MovieTexture movie { get { return File.Exists(path) ? new MovieTexture(Path.GetFileName(path)) : null; } }
+
+        /// <summary>The sound of an existing file, named folder/file (e.g. bgm/x.ogg); null when there is none.</summary>
+        public AudioClip GetAudioClip(bool threeD)
+        {
+            return File.Exists(path) ? new AudioClip(Path.GetFileName(Path.GetDirectoryName(path)) + "/" + Path.GetFileName(path)) : null;
+        }
     }
 }
