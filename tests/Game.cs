@@ -39,6 +39,8 @@ public class Game
         Console.SetOut(output);
         try
         {
+            // A fresh start begins with the first scenario, as a new process does.
+            LoadScenarioScript.StnBring("First");
             Program.Run(Folder, new StringReader(string.Join("\n", input)));
         }
         finally

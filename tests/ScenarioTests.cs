@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
@@ -72,5 +73,53 @@ public class ScenarioTests
         Assert.Equal(new[] { "storage Second", "text_num 3", "nowtext " + Words("The second file.") }, game.Lines("SaveData/autosave").Take(3));
         Assert.Equal("1", game.Lines("SaveData/First_read")[5]);
         Assert.Equal("0", game.Lines("SaveData/First_read")[49]); // the "Right" branch was not read
+    }
+
+    [Fact]
+    public void IfAndEvalOperatorsBranchBothWays()
+    {
+        string log = Read(new Game(), new[] {
+            "[eval exp=\"f=3\"]", "[eval exp=\"f+=2\"]", "[eval exp=\"f-=1\"]",
+            "[if exp=\"f==4\"]", "T1", "[endif]", "[if exp=\"f<=4\"]", "T2", "[endif]",
+            "[if exp=\"f>=5\"]", "F1", "[endif]", "[if exp=\"f<4\"]", "F2", "[endif]",
+            "[if exp=\"f>3\"]", "T3", "[endif]", "[if exp=\"f=5\"]", "F3", "[endif]",
+            "[if exp=\"g>=0\"]", "F4", "[endif]", "[end]" }, 4);
+        InOrder(log, "t=T1", "t=T2", "t=T3", "scene EndingScene");
+        Assert.DoesNotContain("t=F", log);
+    }
+
+    [Fact]
+    public void EndingFlagsDriveClifAndEndingsChangeTheScene()
+    {
+        Game game = new Game();
+        string[] script = { "[clif name=\"end1\"]", "Seen", "[endif]", "Start", "[Ending_SetUp name=\"end1\"]" };
+        string log = Read(game, script, 2, "wait 0.2");
+        InOrder(log, "t=Start", "scene EndingScene");
+        Assert.DoesNotContain("t=Seen", log);
+        InOrder(Read(game, script, 2, "wait 0.2"), "t=Seen", "t=Start", "scene EndingScene");
+        InOrder(Read(game, new[] { "Start", "[badend]" }, 1, "wait 0.2"), "scene GameMain", "scene GameTitle");
+    }
+
+    /// <summary>A .dsm scenario, encrypted with the code's own key derivation.</summary>
+    static string Encrypt(string text)
+    {
+        object[] args = { "pass", 256, null, 128, null };
+        typeof(LoadScenarioScript).GetMethod("GenerateKeyFromPassword", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        using Aes aes = Aes.Create();
+        byte[] plain = Encoding.UTF8.GetBytes(text);
+        return Convert.ToBase64String(aes.CreateEncryptor((byte[])args[2], (byte[])args[4]).TransformFinalBlock(plain, 0, plain.Length));
+    }
+
+    [Fact]
+    public void PatchFolderWinsEncryptedScenarioIsReadAndUnknownCommandsAreLogged()
+    {
+        Game game = new Game();
+        Directory.CreateDirectory(Path.Combine(game.Folder, "p001/Scenario"));
+        File.WriteAllLines(Path.Combine(game.Folder, "p001/Scenario/First.txt"), new[] { "Patched", "[jump storage=\"Other\" target=\"*b\"]" });
+        File.WriteAllText(game.Material("Scenario/Other.dsm"), Encrypt("*a\nSkipped\n*b\n[nosuch x=1]\nB\n[end]"));
+        string log = Read(game, null, 2);
+        InOrder(log, "t=Patched", "error : nosuch x 1", "t=B", "scene EndingScene");
+        Assert.DoesNotContain("t=Skipped", log);
+        Assert.Equal("storage Other", game.Lines("SaveData/autosave")[0]);
     }
 }
