@@ -111,15 +111,17 @@ public class ScenarioTests
     }
 
     [Fact]
-    public void PatchFolderWinsEncryptedScenarioIsReadAndUnknownCommandsAreLogged()
+    public void EncryptedScenarioIsReadWithoutTxtAndPatchFolderWins()
     {
         Game game = new Game();
+        File.Delete(game.Material("Scenario/First.txt"));
+        File.WriteAllText(game.Material("Scenario/First.dsm"), Encrypt("Encrypted\n[jump storage=\"Second\" target=\"*b\"]"));
         Directory.CreateDirectory(Path.Combine(game.Folder, "p001/Scenario"));
-        File.WriteAllLines(Path.Combine(game.Folder, "p001/Scenario/First.txt"), new[] { "Patched", "[jump storage=\"Other\" target=\"*b\"]" });
-        File.WriteAllText(game.Material("Scenario/Other.dsm"), Encrypt("*a\nSkipped\n*b\n[nosuch x=1]\nB\n[end]"));
+        File.WriteAllLines(Path.Combine(game.Folder, "p001/Scenario/Second.txt"), new[] { "*a", "Skipped", "*b", "[nosuch x=1]", "B", "[end]" });
         string log = Read(game, null, 2);
-        InOrder(log, "t=Patched", "error : nosuch x 1", "t=B", "scene EndingScene");
+        InOrder(log, "t=Encrypted", "error : nosuch x 1", "t=B", "scene EndingScene");
         Assert.DoesNotContain("t=Skipped", log);
-        Assert.Equal("storage Other", game.Lines("SaveData/autosave")[0]);
+        Assert.DoesNotContain("second file", log);
+        Assert.True(File.Exists(game.Material("SaveData/First_read"))); // the .dsm keeps its scenario's name
     }
 }
