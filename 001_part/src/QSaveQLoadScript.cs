@@ -43,12 +43,10 @@ public class QSaveQLoadScript : MonoBehaviour
         WriteLines(LoadScenarioScript.StnReturn() + "_read", LoadScenarioScript.SenddidreadNum());
     }
 
+    /// <summary>A missing file reads as no lines, so the marks stay as they are.</summary>
     public void LoadDidRead()
     {
-        if (File.Exists(url + LoadScenarioScript.StnReturn() + "_read"))
-        {
-            LoadScenarioScript.SendDidLoadData(ReadLines(LoadScenarioScript.StnReturn() + "_read"));
-        }
+        LoadScenarioScript.SendDidLoadData(ReadLines(LoadScenarioScript.StnReturn() + "_read"));
     }
 
     public void SaveDidCG(string name)
