@@ -97,7 +97,10 @@ public class ScenarioTests
         InOrder(log, "t=Start", "scene EndingScene");
         Assert.DoesNotContain("t=Seen", log);
         InOrder(Read(game, script, 2, "wait 0.2"), "t=Seen", "t=Start", "scene EndingScene");
-        InOrder(Read(game, new[] { "Start", "[badend]" }, 1, "wait 0.2"), "scene GameMain", "scene GameTitle");
+        // A bad end in another file returns to the title; a new game from there starts at First.
+        File.WriteAllLines(game.Material("Scenario/Second.txt"), new[] { "*start", "Bad", "[badend]" });
+        log = Read(game, new[] { "Start", "[jump storage=\"Second\"]" }, 2, ToGameMain.Append("wait 0.2").ToArray());
+        InOrder(log, "scene GameMain", "t=Bad", "scene GameTitle", "scene GameMain", "Read Scenario = First", "t=Start");
     }
 
     /// <summary>A .dsm scenario, encrypted with the code's own key derivation.</summary>

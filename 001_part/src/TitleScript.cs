@@ -41,6 +41,7 @@ public class TitleScript : MonoBehaviour
 			PlayerPrefs.SetString("from", "GameTitle");
 			PlayerPrefs.SetString("base", "GameTitle");
 			PlayerPrefs.SetString("jumptarget", string.Empty);
+			LoadScenarioScript.StnBring("First");
 			Application.LoadLevel("GameMain");
 		}
 	}
