@@ -9,6 +9,9 @@ public class BootTests
     public void BootWritesSaveDataAndMapBoxesThenGoesToTheTitle()
     {
         Game game = new Game();
+        // data/corner.png: 4x4 of region 0's colour, region 1 at (0,3) and (2,1), its top in an earlier column.
+        Directory.CreateDirectory(game.Material("menu"));
+        File.Copy(ClickableMapTests.Data("corner.png"), game.Material("menu/corner_p.png"));
         string log = game.Play("wait 0.5");
 
         Assert.Equal(Enumerable.Repeat("0 empty empty", 100).Append("1"), game.Lines("SaveData/BackLog"));
@@ -18,6 +21,7 @@ public class BootTests
         string[] boxes = game.Lines("SaveData/map/title_m");
         Assert.Equal(50, boxes.Length);
         Assert.Equal(new[] { "0 0 1279 719", "540 150 199 79", "1280 720 0 0" }, boxes.Take(3));
+        Assert.Equal(new[] { "0 0 3 3", "0 1 2 2" }, game.Lines("SaveData/map/corner_m").Take(2));
         Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Contains("scene GameTitle: Dontdestroy", log);
 

@@ -8,7 +8,7 @@ public class ClickableMapTests
 {
     // data/pick.png: 64x64 of region 0's colour; region k (1-39) is a 6x6 block in its colour at
     // x = 8*(k%8)+1, y = 8*(k/8)+1, so the boot writes its box as "x y 5 5".
-    static string Data(string file, [CallerFilePath] string me = "")
+    internal static string Data(string file, [CallerFilePath] string me = "")
     {
         return Path.Combine(Path.GetDirectoryName(me), "data", file);
     }

@@ -221,7 +221,7 @@ public class FirstScript : MonoBehaviour
             for (int w = 0; w < t2d.width; ++w)
             {
                 c2d = t2d.GetPixel(w, h);
-                for (int i = 0; i < colorcnt; i++)
+                for (int i = 0; i < colorcnt && i < colorval.Length; i++)
                 {
                     if (c2d != colorval[i])
                     {
@@ -232,7 +232,7 @@ public class FirstScript : MonoBehaviour
                 // the colour is new.
                 if (colorcnt == marker)
                 {
-                    // More than 50 distinct colours would index past colorval and throw.
+                    // Once 50 colours are held, marker stops at 50 and no further colour is kept.
                     colorval[colorcnt - 1] = c2d;
                     colorcnt++;
                 }
@@ -320,6 +320,12 @@ public class FirstScript : MonoBehaviour
                                             }
                                             if (maprct[k].y > p)
                                             {
+                                                // Moving y down keeps the bottom found so far;
+                                                // the first match has none yet.
+                                                if (maprct[k].y < mp.height)
+                                                {
+                                                    maprct[k].height += maprct[k].y - p;
+                                                }
                                                 maprct[k].y = p;
                                             }
                                             if (maprct[k].height + maprct[k].y < p)

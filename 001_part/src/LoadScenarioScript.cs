@@ -141,7 +141,7 @@ public class LoadScenarioScript : MonoBehaviour {
                 file = Application.dataPath + "/../../GameMaterial/Scenario/"+SecnarioTextName;
                 if (!System.IO.File.Exists(file)) {
                     file = Application.dataPath + "/../../GameMaterial/data.txt";
-                    datafileflg=true;
+                    datafileflg=System.IO.File.Exists(file);
                 }
             }
         }
@@ -219,16 +219,23 @@ public class LoadScenarioScript : MonoBehaviour {
             if (datafileflg) {
                 SecnarioTextName = "data";
             }
-        }
             //read enc-file
-            StreamReader sr = new StreamReader(file);
-            string recv = sr.ReadToEnd();
-            sr.Close();
+            string recv;
+            using (StreamReader sr = new StreamReader(file)) {
+                recv = sr.ReadToEnd();
+            }
             // The file body is expected to be Base64 text; FromBase64String throws on anything
             // else.
             string res = DecryptString(recv, "pass");
             texts = res.Split(new string[]{"\r","\n"},System.StringSplitOptions.RemoveEmptyEntries);
             didreadnum = new int[texts.Length];
+        }
+        else {
+            // With no scenario there is nothing to read; the old lines are not read again.
+            Debug.Log("シナリオファイルが見つかりません。");
+            texts = new string[0];
+            didreadnum = new int[0];
+        }
         }
 
         for (int i=0;i<didreadnum.Length;i++) {
@@ -485,11 +492,11 @@ public class LoadScenarioScript : MonoBehaviour {
         if (str_array [0].Equals ("BG")) {//背景指定
             Sprite2DBGImageScript.instanse.CutInOff();
             QSaveQLoadScript.instanse.SaveDidCG(str_array[2]);
-            // Six or more tokens are ignored. Four or five pass the fourth token as the second
+            // Six or more tokens are ignored. Five pass the fifth token (the time) as the second
             // argument. Otherwise the background changes unless the name is "empty".
             if (str_array.Length>5) 
             {}
-            else if (str_array.Length > 3)
+            else if (str_array.Length > 4)
                 {
                 
                 Sprite2DBGImageScript.instanse.ChangeBG(str_array[2],str_array[4]);
@@ -521,7 +528,7 @@ public class LoadScenarioScript : MonoBehaviour {
             if (str_array[6]=="true"||str_array[6]=="True"||str_array[6]=="TRUE") {
                 Sprite2DBGImageScript.instanse.ChangeBG ("white", false);
             }
-            if (str_array.Length>7) {
+            if (str_array.Length>8) {
                 QSaveQLoadScript.instanse.SaveDidCG(str_array[2]);
                 Sprite2DBGImageScript.instanse.ChangeBG(str_array[2], str_array[8]);
             } else if (str_array[4]=="true"||str_array[4]=="True"||str_array[4]=="TRUE"){
@@ -1052,7 +1059,7 @@ public class LoadScenarioScript : MonoBehaviour {
         int chakenum = VariableNamechack(str_array[0]);//0
         // A name not yet known returns 200 or more from the lookup, so unknown variables make the
         // condition false.
-        if (chakenum < 99) {
+        if (chakenum < 200) {
             comparenum = int.Parse(str_array[1]);
             // Two-character operators are tested before their one-character forms, because "<="
             // also contains "<" and "==" contains "=".
@@ -1132,9 +1139,8 @@ public class LoadScenarioScript : MonoBehaviour {
         if (texts[text_num].Contains("+=") || texts[text_num].Contains("+")) {
             UpDown = 1;
             if (chakenum != 1000) {
-                // A result of 199 goes to the else branch and writes to slot -1, so the last
-                // existing variable cannot be updated this way.
-                if (chakenum < 199) {
+                // A result of 200 or more is a new name, stored in the free slot it points at.
+                if (chakenum < 200) {
                     changenum = int.Parse(str_array[1]);
                     VariableNum[chakenum] = VariableNum[chakenum] + changenum;
                 } else {
@@ -1146,7 +1152,7 @@ public class LoadScenarioScript : MonoBehaviour {
         } else if (texts[text_num].Contains("-=") || texts[text_num].Contains("-")) {
             UpDown = 2;
             if (chakenum != 1000) {
-                if (chakenum < 199) {
+                if (chakenum < 200) {
                     changenum = int.Parse(str_array[1]);
                     VariableNum[chakenum] = VariableNum[chakenum] - changenum;
                 } else {
@@ -1158,7 +1164,7 @@ public class LoadScenarioScript : MonoBehaviour {
         } else if (texts[text_num].Contains("=")) {
             UpDown = 5;
             if (chakenum != 1000) {
-                if (chakenum < 199) {
+                if (chakenum < 200) {
                     changenum = int.Parse(str_array[1]);
                     VariableNum[chakenum] = changenum;
                 } else {

@@ -368,10 +368,10 @@ public class ClickableMapScript : MonoBehaviour {
 			tmpval = new Vector2(colpos[24].x,prj_sizey - colpos[24].y-colpos[24].height);
 		}
 		if(asd == 2){
-			tmpval = new Vector2(colpos[27].x,prj_sizey - colpos[27].y-colpos[24].height);
+			tmpval = new Vector2(colpos[27].x,prj_sizey - colpos[27].y-colpos[27].height);
 		}
 		if(asd == 3){
-			tmpval = new Vector2(colpos[30].x,prj_sizey - colpos[30].y-colpos[24].height);
+			tmpval = new Vector2(colpos[30].x,prj_sizey - colpos[30].y-colpos[30].height);
 		}
 		return tmpval;
 	}
@@ -392,7 +392,7 @@ public class ClickableMapScript : MonoBehaviour {
 		for(int oi = 0; oi<t2d[4].height ; oi++){
 			for(int i = 0; i<t2d[4].width ; i++){
 				nowcolor = t2d[4].GetPixel(i,oi);
-				for(int d=0;d<colornum;d++){
+				for(int d=0;d<colornum && d<colorval.Length;d++){
 					if(nowcolor != colorval[d] ){
 						itmp++;
 					}
@@ -741,9 +741,9 @@ public class ClickableMapScript : MonoBehaviour {
 		ncn = 0;
 		// Pointer coordinates start at the bottom-left and have the letterbox offset removed.
 		// Where several key entries match, the last index wins, and 0 means none.
-		if(t2d[2].width > nowpos.x && t2d[2].height > nowpos.y){
+		if(nowpos.x >= 0 && nowpos.y >= 0 && t2d[2].width > nowpos.x && t2d[2].height > nowpos.y){
 			nowcolor = t2d[2].GetPixel((int)nowpos.x,(int)nowpos.y);
-			for(int i = 0; i < colorval.Length; i++){
+			for(int i = 0; i < colornum - 1; i++){
 				if(colorval[i] == nowcolor){
 					ncn = i;
 				}
@@ -753,7 +753,7 @@ public class ClickableMapScript : MonoBehaviour {
 	
 	private void nowcolorreturn2(){
 		nowcolor = t2d[5].GetPixel((int)nowpos.x,(int)nowpos.y);
-		for(int i = 0; i < colorval.Length; i++){
+		for(int i = 0; i < colornum - 1; i++){
 			if(colorval[i] == nowcolor){
 				ncn = i;
 			}
@@ -761,9 +761,9 @@ public class ClickableMapScript : MonoBehaviour {
 	}
 	
 	private void GetPixelColor1(){
-		if(t2d[2].width > nowpos.x && t2d[2].height > nowpos.y){
+		if(nowpos.x >= 0 && nowpos.y >= 0 && t2d[2].width > nowpos.x && t2d[2].height > nowpos.y){
 			nowcolor = t2d[2].GetPixel((int)nowpos.x,(int)nowpos.y);
-			for(int i = 0; i < colorval.Length; i++){
+			for(int i = 0; i < colornum - 1; i++){
 				if(colorval[i] == nowcolor && i != 0){
 					jumpnum = i;
 					Debug.Log("Getjump num=" + i);
@@ -775,7 +775,7 @@ public class ClickableMapScript : MonoBehaviour {
 	
 	private void GetPixelColor2(){
 		nowcolor = t2d[5].GetPixel((int)nowpos.x,(int)nowpos.y);
-		for(int i = 0; i < colorval.Length; i++){
+		for(int i = 0; i < colornum - 1; i++){
 			if(colorval[i] == nowcolor && i !=0){
 				jumpnum = i;
 				Debug.Log("Getjump num=" + i);
