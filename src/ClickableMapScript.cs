@@ -332,14 +332,14 @@ public class ClickableMapScript : MonoBehaviour {
 		Debug.Log("CGend");
 	}
 	
-	public void GetConflg(int[] asd){
-		conflg = asd;
+	public void GetConflg(int[] flg){
+		conflg = flg;
 		
 		ResetConfTexture();
 	}
 	
-	public void GetParsent(int asd){
-		parnum = asd;
+	public void GetParsent(int num){
+		parnum = num;
 	}
 	
 	public void GetThumSet(int[] ret,int getpagenum){
@@ -359,18 +359,18 @@ public class ClickableMapScript : MonoBehaviour {
 		}
 	}
 	
-	public Vector2 Getsliderpos(int asd){
+	public Vector2 Getsliderpos(int slidernum){
 		Vector2 tmpval = new Vector2(0,0);
-		if(asd == 1){
+		if(slidernum == 1){
 			// Region rectangles are stored with y counted from the bottom, as in texture space.
 			// Subtracting from prj_sizey converts them to GUI coordinates, which count from the
 			// top.
 			tmpval = new Vector2(colpos[24].x,prj_sizey - colpos[24].y-colpos[24].height);
 		}
-		if(asd == 2){
+		if(slidernum == 2){
 			tmpval = new Vector2(colpos[27].x,prj_sizey - colpos[27].y-colpos[27].height);
 		}
-		if(asd == 3){
+		if(slidernum == 3){
 			tmpval = new Vector2(colpos[30].x,prj_sizey - colpos[30].y-colpos[30].height);
 		}
 		return tmpval;
@@ -976,11 +976,11 @@ public class ClickableMapScript : MonoBehaviour {
 			// Base64 text.
 			path = Application.dataPath+"/../../GameMaterial/data.dsm";
 			StreamReader sr = new StreamReader(path );
-			string Key = sr.ReadToEnd();
+			string recv = sr.ReadToEnd();
 			sr.Close();
 			
-			string clear = DecryptString(Key, "pass");
-			texts = clear.Split(new char[]{'\r', '\n'}, System.StringSplitOptions.RemoveEmptyEntries);
+			string res = DecryptString(recv, "pass");
+			texts = res.Split(new char[]{'\r', '\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 		}
 	}
 	

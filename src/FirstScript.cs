@@ -96,8 +96,8 @@ public class FirstScript : MonoBehaviour
                     if (Screen.currentResolution.height * 16 > Screen.currentResolution.width * 9)
                     {
                         float TargetAsp = prj_sizex * Screen.currentResolution.height;
-                        float newwidth = TargetAsp / Screen.currentResolution.width;
-                        Screen.SetResolution(prj_sizex, (int)newwidth, true);
+                        float newheight = TargetAsp / Screen.currentResolution.width;
+                        Screen.SetResolution(prj_sizex, (int)newheight, true);
                     }
                     else
                     {
@@ -105,8 +105,8 @@ public class FirstScript : MonoBehaviour
                         // width. Example: 2560x1080 gives 720*2560/1080 = 1706.67, cast down to
                         // 1706.
                         float TargetAsp = prj_sizey * Screen.currentResolution.width;
-                        float newheight = TargetAsp / Screen.currentResolution.height;
-                        Screen.SetResolution((int)newheight, prj_sizey, true);
+                        float newwidth = TargetAsp / Screen.currentResolution.height;
+                        Screen.SetResolution((int)newwidth, prj_sizey, true);
                     }
                 }
                 else if (prj_size == 2)
@@ -115,14 +115,14 @@ public class FirstScript : MonoBehaviour
                     if (Screen.currentResolution.height * 4 > Screen.currentResolution.width * 3)
                     {
                         float TargetAsp = prj_sizex * Screen.currentResolution.height;
-                        float newwidth = TargetAsp / Screen.currentResolution.width;
-                        Screen.SetResolution(prj_sizex, (int)newwidth, true);
+                        float newheight = TargetAsp / Screen.currentResolution.width;
+                        Screen.SetResolution(prj_sizex, (int)newheight, true);
                     }
                     else
                     {
                         float TargetAsp = prj_sizey * Screen.currentResolution.width;
-                        float newheight = TargetAsp / Screen.currentResolution.height;
-                        Screen.SetResolution((int)newheight, prj_sizey, true);
+                        float newwidth = TargetAsp / Screen.currentResolution.height;
+                        Screen.SetResolution((int)newwidth, prj_sizey, true);
                     }
                 }
             }

@@ -18,7 +18,7 @@ public class LoadScenarioScript : MonoBehaviour {
     private float feedcnt;
     private static int changenum = 0; //置換文字計算用
 
-    private static string stj = string.Empty;
+    private static string jumptarget = string.Empty;
     private static string lebelname = string.Empty;
     private static float acrosstimer = 1.0F;
 
@@ -52,7 +52,7 @@ public class LoadScenarioScript : MonoBehaviour {
     {
         first = true;
         GameFrom = PlayerPrefs.GetString("from");
-        stj = PlayerPrefs.GetString("jumptarget");
+        jumptarget = PlayerPrefs.GetString("jumptarget");
         for (int i = 0; i < 100; i++)
         {
             logs_vs[i] = 0;
@@ -80,7 +80,7 @@ public class LoadScenarioScript : MonoBehaviour {
             QSaveQLoadScript.instanse.LoadDidRead();
             first = false;
             if (GameFrom == "SceneMode") {
-                SenarioJump(stj);
+                SenarioJump(jumptarget);
             }
         }
         if (acrossnow) {
@@ -334,7 +334,7 @@ public class LoadScenarioScript : MonoBehaviour {
             // opened from scene replay. Otherwise the line falls through and is handled as a
             // command.
             if (stg.IndexOf("SceneEnd")!=-1) {
-                if (stj != string.Empty)
+                if (jumptarget != string.Empty)
                 {
                     CreateMessageWindowGUIScript.instanse.stopscenario ();
                     FadeInOutScript.StartAlphaFade(Color.black, false, 2f, 0f, () => 
@@ -402,7 +402,7 @@ public class LoadScenarioScript : MonoBehaviour {
             }
             else
             {
-                bool il = true;
+                bool addlog = true;
                 if (log_num < 0)
                 {
                     log_num = 0;
@@ -418,11 +418,11 @@ public class LoadScenarioScript : MonoBehaviour {
                     // A line equal to the previous entry is not logged again, so replaying a line
                     // after a rewind leaves one entry.
                     if (logs[log_num]==logs[log_num-1]) {
-                        il=false;
+                        addlog=false;
                         logs [log_num]= "empty";
                     }
                 }
-                if (il) { 
+                if (addlog) { 
                     log_num++;
                     // The log holds at most 100 entries; when full, everything shifts down one
                     // slot, the oldest is dropped, and writing continues at slot 99.
@@ -723,7 +723,7 @@ public class LoadScenarioScript : MonoBehaviour {
         }else if (str_array [0].Equals ("s")) {
             CreateMessageWindowGUIScript.instanse.stopscenario ();
         } else if (str_array [0].Equals ("SceneEnd")) {
-            if(stj!=string.Empty)
+            if(jumptarget!=string.Empty)
             {
                 CreateMessageWindowGUIScript.instanse.WaitTime("1000");
             FadeInOutScript.StartAlphaFade(Color.black, false, 2f, 0f, () => 
@@ -860,12 +860,12 @@ public class LoadScenarioScript : MonoBehaviour {
     //読み込んだ文字のインデックス数を文字列として送る
     public static string[] SenddidreadNum() {
         // Read marks are sent as strings, one per script line, for saving.
-        string[] doe = new string[didreadnum.Length];
+        string[] readmarks = new string[didreadnum.Length];
         for (int i = 0; i < didreadnum.Length; i++)
         {
-            doe[i] = string.Empty + didreadnum[i];
+            readmarks[i] = string.Empty + didreadnum[i];
         }
-        return doe;
+        return readmarks;
     }
 
     public static void SendDidLoadData(string[] readedcom) {
@@ -1124,7 +1124,7 @@ public class LoadScenarioScript : MonoBehaviour {
     private static void VariableOperate() {
         string[] str_array;
         char[] delimiterChars = {' ', '='}; // 区切り文字
-        int changenum = 0;
+        int valuenum = 0;
         string temp = texts[text_num];
         temp = temp.Replace("[eval exp=\"", string.Empty);
         temp = temp.Replace("\"]", string.Empty);
@@ -1141,36 +1141,36 @@ public class LoadScenarioScript : MonoBehaviour {
             if (chakenum != 1000) {
                 // A result of 200 or more is a new name, stored in the free slot it points at.
                 if (chakenum < 200) {
-                    changenum = int.Parse(str_array[1]);
-                    VariableNum[chakenum] = VariableNum[chakenum] + changenum;
+                    valuenum = int.Parse(str_array[1]);
+                    VariableNum[chakenum] = VariableNum[chakenum] + valuenum;
                 } else {
                     VariableName[chakenum - 200] = str_array [0];
-                    changenum = int.Parse(str_array[1]);
-                    VariableNum[chakenum - 200] = changenum;
+                    valuenum = int.Parse(str_array[1]);
+                    VariableNum[chakenum - 200] = valuenum;
                 }
             }
         } else if (texts[text_num].Contains("-=") || texts[text_num].Contains("-")) {
             UpDown = 2;
             if (chakenum != 1000) {
                 if (chakenum < 200) {
-                    changenum = int.Parse(str_array[1]);
-                    VariableNum[chakenum] = VariableNum[chakenum] - changenum;
+                    valuenum = int.Parse(str_array[1]);
+                    VariableNum[chakenum] = VariableNum[chakenum] - valuenum;
                 } else {
                     VariableName[chakenum - 200] = str_array [0];
-                    changenum = int.Parse(str_array[1]);
-                    VariableNum[chakenum-200] =-changenum;
+                    valuenum = int.Parse(str_array[1]);
+                    VariableNum[chakenum-200] =-valuenum;
                 }
             }
         } else if (texts[text_num].Contains("=")) {
             UpDown = 5;
             if (chakenum != 1000) {
                 if (chakenum < 200) {
-                    changenum = int.Parse(str_array[1]);
-                    VariableNum[chakenum] = changenum;
+                    valuenum = int.Parse(str_array[1]);
+                    VariableNum[chakenum] = valuenum;
                 } else {
                     VariableName[chakenum - 200] = str_array [0];
-                    changenum = int.Parse(str_array[1]);
-                    VariableNum[chakenum-200] =changenum;
+                    valuenum = int.Parse(str_array[1]);
+                    VariableNum[chakenum-200] =valuenum;
                 }
             }
         }

@@ -41,16 +41,16 @@ public class TitleMovie : MonoBehaviour
 			if (Screen.currentResolution.height * 16 > Screen.currentResolution.width * 9)
 			{
 				float TargetAsp = 1280 * Screen.currentResolution.height;
-				float newwidth = TargetAsp / Screen.currentResolution.width;
-				winaspy = (newwidth - 720) / 2;
+				float newheight = TargetAsp / Screen.currentResolution.width;
+				winaspy = (newheight - 720) / 2;
 			}
 			else
 			{
 				float TargetAsp = 720 * Screen.currentResolution.width;
-				float newheight = TargetAsp / Screen.currentResolution.height;
+				float newwidth = TargetAsp / Screen.currentResolution.height;
 				// Example: 2560x1080 gives a width of 1706.67, so winaspx = (1706.67-1280)/2 =
 				// 213.33.
-				winaspx = (newheight - 1280) / 2;
+				winaspx = (newwidth - 1280) / 2;
 			}
 		}
 	}
@@ -142,14 +142,14 @@ public class TitleMovie : MonoBehaviour
 				if (Screen.currentResolution.height * 16 > Screen.currentResolution.width * 9)
 				{
 					float TargetAsp = 1280 * Screen.currentResolution.height;
-					float newwidth = TargetAsp / Screen.currentResolution.width;
-					winaspy = (newwidth - 720) / 2;
+					float newheight = TargetAsp / Screen.currentResolution.width;
+					winaspy = (newheight - 720) / 2;
 				}
 				else
 				{
 					float TargetAsp = 720 * Screen.currentResolution.width;
-					float newheight = TargetAsp / Screen.currentResolution.height;
-					winaspx = (newheight - 1280) / 2;
+					float newwidth = TargetAsp / Screen.currentResolution.height;
+					winaspx = (newwidth - 1280) / 2;
 				}
 			}
 			else
