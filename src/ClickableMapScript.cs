@@ -424,7 +424,6 @@ public class ClickableMapScript : MonoBehaviour {
 			return;
 		}
 		if(ncn != 0){
-			Color alpha = new Color(0,0,0,0);
 			// Makes a fully clear block the size of the hovered region and writes it into the top
 			// layer. This punches a hole through which the _t layer drawn beneath shows, which is
 			// the highlight. A zero-size region yields an empty array and is skipped.
@@ -501,7 +500,6 @@ public class ClickableMapScript : MonoBehaviour {
 				pasd = true;
 			}
 			if(pasd){
-				Color alpha = new Color(0,0,0,0);
 				Color [] colorAry = new Texture2D((int)colpos[i].width,(int)colpos[i].height).GetPixels(0,0,(int)colpos[i].width,(int)colpos[i].height);
 				for(int oi=0;oi<colorAry.Length;oi++){
 					colorAry[oi] = Color.clear;
@@ -514,7 +512,6 @@ public class ClickableMapScript : MonoBehaviour {
 		}
 		
 		if(ncn != 0){
-			Color alpha = new Color(0,0,0,0);
 			Debug.Log("colpos.L="+colpos.Length+" ncn="+ncn);
 			Color [] colorAry = new Texture2D((int)colpos[ncn].width,(int)colpos[ncn].height).GetPixels(0,0,(int)colpos[ncn].width,(int)colpos[ncn].height);
 			for(int i=0;i<colorAry.Length;i++){
@@ -816,7 +813,6 @@ public class ClickableMapScript : MonoBehaviour {
 				SLTumbTextShow();
 			}
 		}
-		float framerate = 1 / Time.deltaTime;
 	}
 	
 	private void SLTumbTextShow(){
@@ -942,7 +938,7 @@ public class ClickableMapScript : MonoBehaviour {
 						}
 					}
 				}
-			}catch (System.IO.FileNotFoundException e){
+			}catch (System.IO.FileNotFoundException){
 				Debug.Log("シナリオファイルが見つかりません。");
 			}
 		}
@@ -968,7 +964,7 @@ public class ClickableMapScript : MonoBehaviour {
 					texts = sr.ReadToEnd().Split(new char[]{'\r', '\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 					Debug.Log("texts = " + texts.Length);
 				}
-			}catch (System.IO.FileNotFoundException e){
+			}catch (System.IO.FileNotFoundException){
 				Debug.Log("シナリオファイルが見つかりません。");
 			}
 		}else{
@@ -1038,7 +1034,7 @@ public class ClickableMapScript : MonoBehaviour {
 			using(System.IO.StreamReader sr = new System.IO.StreamReader( fInfo.OpenRead(), System.Text.Encoding.UTF8)){		
 				text = sr.ReadToEnd().Split(new char[]{'\r', '\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 			}
-		}catch (System.IO.FileNotFoundException e){
+		}catch (System.IO.FileNotFoundException){
 			Debug.Log("シナリオファイルが見つかりません。");
 		}
 	}
@@ -1168,7 +1164,6 @@ public class ClickableMapScript : MonoBehaviour {
 	
 	public static FileInfo Filepathinfo(string folderName,string fileName){
 		
-		FileInfo Pathinfo;
 		string fpath = string.Empty;
 		string numstring = string.Empty;
 		bool hit = false;
@@ -1196,9 +1191,7 @@ public class ClickableMapScript : MonoBehaviour {
 			fpath = Application.dataPath+"/../../GameMaterial/"+folderName+"/"+fileName;
 		}
 			
-		Pathinfo = new FileInfo(fpath);
-			
-		return Pathinfo;
+		return new FileInfo(fpath);
 	}
 	
 	/// <summary>

@@ -278,13 +278,13 @@ public class FirstScript : MonoBehaviour
                     {
                         fne = pa[c].Replace("_p.png", string.Empty);
                         fne = fne.Replace("_p.psm", string.Empty);
-                        fne = Path.GetFileNameWithoutExtension(string.Empty + fne);
+                        fne = Path.GetFileNameWithoutExtension(fne);
                         kc = false;
                         // An existing "<name>_m" file anywhere under GameMaterial skips the image,
                         // so boxes are only computed when missing.
                         for (int mp1 = 0; mp1 < pa.Length; mp1++)
                         {
-                            if (pa[mp1].IndexOf(string.Empty + fne + "_m") != -1)
+                            if (pa[mp1].IndexOf(fne + "_m") != -1)
                             {
                                 kc = true;
                                 mp1 = pa.Length;
@@ -346,8 +346,7 @@ public class FirstScript : MonoBehaviour
 
     void TextOutColor(Rect[] acr, string filename)
     {
-        string fs = string.Empty;
-        fs = Application.dataPath + "/../../GameMaterial/SaveData/map/" + filename;
+        string fs = Application.dataPath + "/../../GameMaterial/SaveData/map/" + filename;
         System.IO.StreamWriter sw = new System.IO.StreamWriter(fs, false, Encoding.UTF8);
         for (int i = 0; i < acr.Length; i++)
         {

@@ -312,13 +312,10 @@ public class LoadScenarioScript : MonoBehaviour {
             stg = texts[text_num];
             // A zero-length line would throw here, but the split above never keeps empty lines.
             string ts1 = stg.Substring(0, 1);   //1文字目取り出し
-            string ts2 = stg.Substring(stg.Length - 1, 1);  //最後一文字取り出し
-            Debug.Log("num="+text_num+" t="+texts[text_num]+string.Empty);
+            Debug.Log("num="+text_num+" t="+texts[text_num]);
             // Marks the current line as read before deciding what it is, so commands and comments
             // count as read too.
             didreadnum[text_num] = 1;
-            int num = text_num + 1;
-            num = didreadnum[text_num]; 
             // Reads the mark of the next line for the message window, where there is a next line.
             int r_num = text_num + 1 < didreadnum.Length ? didreadnum[text_num + 1] : 0;
             CreateMessageWindowGUIScript.instanse.didc = r_num;
@@ -652,7 +649,7 @@ public class LoadScenarioScript : MonoBehaviour {
                 }
                 if (str_array [1] == "storage")
                 {
-                    LoadScenarioScript.SecnarioTextName = str_array [2];
+                    SecnarioTextName = str_array [2];
                     text_num = 0;
                     ReadFile ();
                     if (str_array.Length >= 5) {
@@ -975,7 +972,6 @@ public class LoadScenarioScript : MonoBehaviour {
         int jumpnum = text_num;
         string[] str_array;
         char[] delimiterChars = {' ', '='}; // 区切り文字
-        int comparenum = 0;
         string temp = texts[text_num];
         temp = temp.Replace("[eval exp=\"", string.Empty);
         temp = temp.Replace("\"]", string.Empty);
@@ -1020,7 +1016,6 @@ public class LoadScenarioScript : MonoBehaviour {
                 }
             }
         }
-        jumpnum = 0;
     }
 
     //条件分岐を実行→ジャンプ先へ
@@ -1038,7 +1033,6 @@ public class LoadScenarioScript : MonoBehaviour {
                 jumpnum++;
             }
         }
-        jumpnum = 0;
     }
     //条件式が成立するか判定。成立したらtrue,でなければfalse
     private static bool Conditional() {
@@ -1132,12 +1126,10 @@ public class LoadScenarioScript : MonoBehaviour {
         temp = temp.Replace("-", string.Empty);
         str_array = temp.Split(delimiterChars,System.StringSplitOptions.RemoveEmptyEntries);
         int chakenum = VariableNamechack(str_array[0]);//0
-        int UpDown = 0;
 
         // Testing for plain '+' also catches "+="; the value is taken as the magnitude, since both
         // signs are removed from the tokens.
         if (texts[text_num].Contains("+=") || texts[text_num].Contains("+")) {
-            UpDown = 1;
             if (chakenum != 1000) {
                 // A result of 200 or more is a new name, stored in the free slot it points at.
                 if (chakenum < 200) {
@@ -1150,7 +1142,6 @@ public class LoadScenarioScript : MonoBehaviour {
                 }
             }
         } else if (texts[text_num].Contains("-=") || texts[text_num].Contains("-")) {
-            UpDown = 2;
             if (chakenum != 1000) {
                 if (chakenum < 200) {
                     valuenum = int.Parse(str_array[1]);
@@ -1162,7 +1153,6 @@ public class LoadScenarioScript : MonoBehaviour {
                 }
             }
         } else if (texts[text_num].Contains("=")) {
-            UpDown = 5;
             if (chakenum != 1000) {
                 if (chakenum < 200) {
                     valuenum = int.Parse(str_array[1]);
